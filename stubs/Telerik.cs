@@ -1,7 +1,6 @@
-// Náhrada (stand-in) za RadBusyIndicator z Telerik UI for WPF: po dobu zaneprázdnění je obsah zakázaný
-// a kurzor čeká; animaci indikátoru nekreslí.
+// Náhrada (stand-in) za RadBusyIndicator z Telerik UI for WPF: po dobu zaneprázdnění je obsah zakázaný;
+// animaci indikátoru nekreslí.
 using System.Windows.Controls;
-using System.Windows.Input;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation", "Telerik.Windows.Controls")]
@@ -29,7 +28,6 @@ namespace Telerik.Windows.Controls
             {
                 this.isBusy = value;
                 this.IsEnabled = !value;
-                this.Cursor = value ? Cursors.Wait : null;
             }
         }
     }
