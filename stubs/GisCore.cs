@@ -3,12 +3,14 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
+using System.IO;
 using System.Linq.Expressions;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interactivity;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Xml.Serialization;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Projection;
@@ -94,6 +96,40 @@ namespace GisCore.PluginProperties
         /// Ovládací prvek pro úpravu nastavení, nebo null
         /// </summary>
         public abstract UserControl GetControl();
+
+        /// <summary>
+        /// Načte nastavení ze souboru XML, pokud existuje, a vyvolá Updated
+        /// </summary>
+        public void Load(string path)
+        {
+            if (File.Exists(path))
+            {
+                using (FileStream stream = File.OpenRead(path))
+                {
+                    object loaded = new XmlSerializer(typeof(T)).Deserialize(stream);
+                    foreach (var property in typeof(T).GetProperties())
+                    {
+                        if (property.CanRead && property.CanWrite)
+                        {
+                            property.SetValue(this, property.GetValue(loaded));
+                        }
+                    }
+                }
+            }
+
+            this.Updated?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Uloží nastavení do souboru XML
+        /// </summary>
+        public void Save(string path)
+        {
+            using (FileStream stream = File.Create(path))
+            {
+                new XmlSerializer(typeof(T)).Serialize(stream, this);
+            }
+        }
     }
 }
 
