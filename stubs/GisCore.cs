@@ -371,19 +371,10 @@ namespace GisCore.PluginInterfaces
 namespace GisCore.WindowComponents
 {
     /// <summary>
-    /// Okno, které obsahuje mapu
+    /// Okno, které obsahuje mapu; slouží jako kontrakt exportu, jeho členy nikdo nevolá
     /// </summary>
     public interface IMapContainer
     {
-        /// <summary>
-        /// Levý panel nad mapou
-        /// </summary>
-        StackPanel LeftPanel { get; }
-
-        /// <summary>
-        /// Zobrazí daný extent
-        /// </summary>
-        void ZoomTo(Envelope extent);
     }
 }
 
