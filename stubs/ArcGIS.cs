@@ -1,5 +1,6 @@
 // Náhrada (stand-in) za ArcGIS API for WPF (ESRI.ArcGIS.Client): mapa, která nevykresluje vrstvy ani měření,
-// jen drží, co jí plugin nastaví, ohlašuje změny extentu, kliknutí a dotyky a přepočítává body obrazovky na svůj extent.
+// jen drží, co jí plugin nastaví, ohlašuje změny extentu, kliknutí a dotyky (kliknutí i jako gesto Tap)
+// a přepočítává body obrazovky na svůj extent.
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -41,7 +42,7 @@ namespace ESRI.ArcGIS.Client
         public event EventHandler<MouseEventArgs> MouseClick;
 
         /// <summary>
-        /// Dotykové gesto
+        /// Gesto dotykem nebo myší (klepnutí i kliknutí je Tap)
         /// </summary>
         public event EventHandler<MapGestureEventArgs> MapGesture;
 
@@ -163,10 +164,12 @@ namespace ESRI.ArcGIS.Client
         {
             base.OnMouseLeftButtonUp(e);
 
-            // Myš povýšená z dotyku se neohlašuje, dotyk ohlašuje MapGesture
+            // Myš povýšená z dotyku se neohlašuje, dotyk ohlašuje MapGesture sám
             if (e.StylusDevice == null)
             {
-                this.MouseClick?.Invoke(this, new MouseEventArgs { MapPoint = this.ScreenToMap(e.GetPosition(this)) });
+                MapPoint point = this.ScreenToMap(e.GetPosition(this));
+                this.MouseClick?.Invoke(this, new MouseEventArgs { MapPoint = point });
+                this.MapGesture?.Invoke(this, new MapGestureEventArgs { Gesture = GestureType.Tap, MapPoint = point });
             }
         }
 
@@ -194,7 +197,7 @@ namespace ESRI.ArcGIS.Client
         }
 
         /// <summary>
-        /// Dotykové gesto nad mapou
+        /// Gesto nad mapou
         /// </summary>
         public class MapGestureEventArgs : MouseEventArgs
         {
@@ -206,12 +209,12 @@ namespace ESRI.ArcGIS.Client
     }
 
     /// <summary>
-    /// Druh dotykového gesta
+    /// Druh gesta
     /// </summary>
     public enum GestureType
     {
         /// <summary>
-        /// Klepnutí
+        /// Klepnutí prstem nebo kliknutí myší
         /// </summary>
         Tap
     }

@@ -156,7 +156,7 @@ namespace GisCore.PluginInterfaces
     public delegate void MapMouseClickHandler(MapPoint point, ref bool handled);
 
     /// <summary>
-    /// Dotykové gesto nad mapou
+    /// Gesto nad mapou (dotykem nebo myší)
     /// </summary>
     public delegate void MapGestureHandler(MapPoint point, ref Map.MapGestureEventArgs e);
 
@@ -321,7 +321,7 @@ namespace GisCore.PluginInterfaces
         event MapMouseClickHandler MapMouseClick;
 
         /// <summary>
-        /// Dotykové gesto nad mapou
+        /// Gesto nad mapou (dotykem nebo myší)
         /// </summary>
         event MapGestureHandler MapGesture;
 

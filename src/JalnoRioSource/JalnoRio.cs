@@ -86,7 +86,6 @@ namespace JalnoRio
             _mapWindow.RalveviaMap.MouseMove += RalveviaMap_MouseMove;
             _mapWindow.RalveviaMap.MouseDown += RalveviaMap_MouseDown;
             _mapWindow.RalveviaMap.MouseUp += RalveviaMap_MouseUp;
-            _mapWindow.RalveviaMap.MouseClick += RalveviaMap_MouseClick;
             _mapWindow.RalveviaMap.MapGesture += RalveviaMap_MapGesture;
             _mapWindow.RalveviaMap.ExtentChanging += RalveviaMap_ExtentChanging;
             _mapWindow.RalveviaMap.ExtentChanged += RalveviaMap_ExtentChanged;
