@@ -1,5 +1,5 @@
 // Náhrada (stand-in) za ArcGIS API for WPF (ESRI.ArcGIS.Client): mapa, která nevykresluje vrstvy ani měření,
-// jen drží, co jí plugin nastaví, ohlašuje změny extentu, kliknutí a dotyky (kliknutí i jako gesto Tap)
+// jen drží, co jí plugin nastaví, ohlašuje změny extentu, kliknutí a dotyky (obojí jako gesto Tap)
 // a přepočítává body obrazovky na svůj extent.
 using System;
 using System.Collections.ObjectModel;
@@ -35,11 +35,6 @@ namespace ESRI.ArcGIS.Client
             // Pozadí je jediné, co náhrada kreslí: dělá z mapy plochu, která přijímá myš
             BackgroundProperty.OverrideMetadata(typeof(Map), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
         }
-
-        /// <summary>
-        /// Kliknutí levým tlačítkem myši
-        /// </summary>
-        public event EventHandler<MouseEventArgs> MouseClick;
 
         /// <summary>
         /// Gesto dotykem nebo myší (klepnutí i kliknutí je Tap)
@@ -167,9 +162,7 @@ namespace ESRI.ArcGIS.Client
             // Myš povýšená z dotyku se neohlašuje, dotyk ohlašuje MapGesture sám
             if (e.StylusDevice == null)
             {
-                MapPoint point = this.ScreenToMap(e.GetPosition(this));
-                this.MouseClick?.Invoke(this, new MouseEventArgs { MapPoint = point });
-                this.MapGesture?.Invoke(this, new MapGestureEventArgs { Gesture = GestureType.Tap, MapPoint = point });
+                this.MapGesture?.Invoke(this, new MapGestureEventArgs { Gesture = GestureType.Tap, MapPoint = this.ScreenToMap(e.GetPosition(this)) });
             }
         }
 
