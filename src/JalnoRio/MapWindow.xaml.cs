@@ -110,24 +110,24 @@ namespace JalnoRio
             this.InitializeComponent();
             this.DataContext = this;
 
-            this.zoomToAction = new ZoomToAction { TargetObject = this.RalveviaMap };
+            this.zoomToAction = new ZoomToAction { TargetObject = this.MyMap };
             this.zoomToActionTrigger = new ManualTrigger();
             this.zoomToActionTrigger.Actions.Add(this.zoomToAction);
 
-            this.panToAction = new PanToAction { TargetObject = this.RalveviaMap };
+            this.panToAction = new PanToAction { TargetObject = this.MyMap };
             this.panToActionTrigger = new ManualTrigger();
             this.panToActionTrigger.Actions.Add(this.panToAction);
         }
 
-        private void RalveviaMap_MouseMove(object sender, MouseEventArgs e)
+        private void MyMap_MouseMove(object sender, MouseEventArgs e)
         {
             // Not sure why it crashes when there's no extent so this is set as a fix because every valid map has an extent.
-            if (this.RalveviaMap.Extent != null)
+            if (this.MyMap.Extent != null)
             {
-                Point p = e.GetPosition(this.RalveviaMap);
-                MapPoint m = this.RalveviaMap.ScreenToMap(p) as MapPoint;
+                Point p = e.GetPosition(this.MyMap);
+                MapPoint m = this.MyMap.ScreenToMap(p) as MapPoint;
 
-                if (this.RalveviaMap.WrapAroundIsActive)
+                if (this.MyMap.WrapAroundIsActive)
                 {
                     m = Geometry.NormalizeCentralMeridian(m) as MapPoint;
                 }

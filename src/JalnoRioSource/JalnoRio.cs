@@ -65,7 +65,7 @@ namespace JalnoRio
             {
                 if (!(double.IsNaN(_properties.InitialExtent.XMin) && double.IsNaN(_properties.InitialExtent.XMax) && double.IsNaN(_properties.InitialExtent.YMin) && double.IsNaN(_properties.InitialExtent.YMax)))
                 {
-                    _mapWindow.RalveviaMap.Extent = _properties.InitialExtent;
+                    _mapWindow.MyMap.Extent = _properties.InitialExtent;
                 }
             }
             _properties.Updated -= _properties_Updated;
@@ -74,7 +74,7 @@ namespace JalnoRio
         void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Uložení extentu při ukončení aplikace
-            _properties.InitialExtent = _mapWindow.RalveviaMap.Extent;
+            _properties.InitialExtent = _mapWindow.MyMap.Extent;
         }
         #endregion Eventy
 
@@ -83,12 +83,12 @@ namespace JalnoRio
         /// </summary>
         public override void Initialized()
         {
-            _mapWindow.RalveviaMap.MouseMove += RalveviaMap_MouseMove;
-            _mapWindow.RalveviaMap.MouseDown += RalveviaMap_MouseDown;
-            _mapWindow.RalveviaMap.MouseUp += RalveviaMap_MouseUp;
-            _mapWindow.RalveviaMap.MapGesture += RalveviaMap_MapGesture;
-            _mapWindow.RalveviaMap.ExtentChanging += RalveviaMap_ExtentChanging;
-            _mapWindow.RalveviaMap.ExtentChanged += RalveviaMap_ExtentChanged;
+            _mapWindow.MyMap.MouseMove += MyMap_MouseMove;
+            _mapWindow.MyMap.MouseDown += MyMap_MouseDown;
+            _mapWindow.MyMap.MouseUp += MyMap_MouseUp;
+            _mapWindow.MyMap.MapGesture += MyMap_MapGesture;
+            _mapWindow.MyMap.ExtentChanging += MyMap_ExtentChanging;
+            _mapWindow.MyMap.ExtentChanged += MyMap_ExtentChanged;
         }
 
 
@@ -114,21 +114,21 @@ namespace JalnoRio
         {
             get
             {
-                return _mapWindow.RalveviaMap.IsInitialized;
+                return _mapWindow.MyMap.IsInitialized;
             }
         }
 
         /// <inheritdoc />
         public double MapResolution
         {
-            get { return _mapWindow.RalveviaMap.Resolution; }
+            get { return _mapWindow.MyMap.Resolution; }
         }
 
         /// <inheritdoc />
         public void SetMapResolution(double max, double min)
         {
-            _mapWindow.RalveviaMap.MaximumResolution = max;
-            _mapWindow.RalveviaMap.MinimumResolution = min;
+            _mapWindow.MyMap.MaximumResolution = max;
+            _mapWindow.MyMap.MinimumResolution = min;
         }
 
         /// <inheritdoc />
@@ -144,14 +144,14 @@ namespace JalnoRio
         /// <inheritdoc />
         public void Zoom(double value)
         {
-            _mapWindow.RalveviaMap.Zoom(value);
+            _mapWindow.MyMap.Zoom(value);
         }
 
         /// <inheritdoc />
         public bool ZoomTo(double x, double y, double scale)
         {
-            double actWidth = _mapWindow.RalveviaMap.ActualWidth * scale * ZoomCoeficient;
-            double actHeight = _mapWindow.RalveviaMap.ActualHeight * scale * ZoomCoeficient;
+            double actWidth = _mapWindow.MyMap.ActualWidth * scale * ZoomCoeficient;
+            double actHeight = _mapWindow.MyMap.ActualHeight * scale * ZoomCoeficient;
 
             Envelope extent = new Envelope()
             {
@@ -175,18 +175,18 @@ namespace JalnoRio
         /// <inheritdoc />
         public void SetExtent(ESRI.ArcGIS.Client.Geometry.Envelope extent)
         {
-            _mapWindow.RalveviaMap.Extent = extent;
+            _mapWindow.MyMap.Extent = extent;
         }
         /// <inheritdoc />
         public ESRI.ArcGIS.Client.Geometry.Envelope GetExtent()
         {
-            return _mapWindow.RalveviaMap.Extent;
+            return _mapWindow.MyMap.Extent;
         }
         /// <inheritdoc />
         public bool CenterTo(double x, double y, double screenPercentage)
         {
-            double actWidth = _mapWindow.RalveviaMap.Extent.Width;
-            double actHeight = _mapWindow.RalveviaMap.Extent.Height;
+            double actWidth = _mapWindow.MyMap.Extent.Width;
+            double actHeight = _mapWindow.MyMap.Extent.Height;
 
             Envelope extent = new Envelope()
             {
@@ -203,17 +203,17 @@ namespace JalnoRio
         /// <inheritdoc />
         public void RegisterLayer(Layer layer)
         {
-            _mapWindow.RalveviaMap.Layers.Add(layer);
+            _mapWindow.MyMap.Layers.Add(layer);
         }
 
         /// <inheritdoc />
         public void RemoveMapLayer(string id)
         {
-            Layer lyr = _mapWindow.RalveviaMap.Layers.FirstOrDefault(ly => ly.ID == id);
+            Layer lyr = _mapWindow.MyMap.Layers.FirstOrDefault(ly => ly.ID == id);
 
             if (lyr != null)
             {
-                _mapWindow.RalveviaMap.Layers.Remove(lyr);
+                _mapWindow.MyMap.Layers.Remove(lyr);
             }
         }
         /// <inheritdoc />
@@ -227,7 +227,7 @@ namespace JalnoRio
         {
             if (control is InfoWindow)
             {
-                ((control as InfoWindow)).Map = _mapWindow.RalveviaMap;
+                ((control as InfoWindow)).Map = _mapWindow.MyMap;
             }
 
             _mapWindow.MainGrid.Children.Add(control);
@@ -245,16 +245,16 @@ namespace JalnoRio
         {
             for (int i = 0; i < layerIds.Length; i++)
             {
-                Layer lyr = _mapWindow.RalveviaMap.Layers.FirstOrDefault(ly => ly.ID == layerIds[i]);
+                Layer lyr = _mapWindow.MyMap.Layers.FirstOrDefault(ly => ly.ID == layerIds[i]);
                 if (lyr != null)
                 {
-                    if (!(i < _mapWindow.RalveviaMap.Layers.Count))
+                    if (!(i < _mapWindow.MyMap.Layers.Count))
                     {
-                        _mapWindow.RalveviaMap.Layers.Move(_mapWindow.RalveviaMap.Layers.IndexOf(lyr), _mapWindow.RalveviaMap.Layers.Count - 1);
+                        _mapWindow.MyMap.Layers.Move(_mapWindow.MyMap.Layers.IndexOf(lyr), _mapWindow.MyMap.Layers.Count - 1);
                     }
                     else
                     {
-                        _mapWindow.RalveviaMap.Layers.Move(_mapWindow.RalveviaMap.Layers.IndexOf(lyr), i);
+                        _mapWindow.MyMap.Layers.Move(_mapWindow.MyMap.Layers.IndexOf(lyr), i);
                     }
                 }
             }
@@ -263,19 +263,19 @@ namespace JalnoRio
         /// <inheritdoc />
         public void SetRotation(double rotate)
         {
-            _mapWindow.RalveviaMap.Rotation = rotate;
+            _mapWindow.MyMap.Rotation = rotate;
         }
 
         /// <inheritdoc />
         public void RefreshExtent()
         {
-            _mapWindow.RalveviaMap.Extent = _mapWindow.RalveviaMap.Extent;
+            _mapWindow.MyMap.Extent = _mapWindow.MyMap.Extent;
         }
 
         /// <inheritdoc />
         public void VisibilityLayer(string layerId, bool visibility)
         {
-            Layer layer = _mapWindow.RalveviaMap.Layers.FirstOrDefault(l => l.ID == layerId);
+            Layer layer = _mapWindow.MyMap.Layers.FirstOrDefault(l => l.ID == layerId);
             if (layer != null)
                 layer.Visible = visibility;
         }
@@ -283,27 +283,27 @@ namespace JalnoRio
         /// <inheritdoc />
         public double GetScale()
         {
-            return _mapWindow.RalveviaMap.Scale;
+            return _mapWindow.MyMap.Scale;
         }
         /// <inheritdoc />
         public double GetActualWidth()
         {
-            return _mapWindow.RalveviaMap.ActualWidth;
+            return _mapWindow.MyMap.ActualWidth;
         }
         /// <inheritdoc />
         public double GetActualHeight()
         {
-            return _mapWindow.RalveviaMap.ActualHeight;
+            return _mapWindow.MyMap.ActualHeight;
         }
         /// <inheritdoc />
         public void SetMapBackground(System.Windows.Media.Brush brush)
         {
-            (_mapWindow.RalveviaMap as Control).Background = brush;
+            (_mapWindow.MyMap as Control).Background = brush;
         }
         /// <inheritdoc />
         public SpatialReference GetSpatialReference()
         {
-            return _mapWindow.RalveviaMap.SpatialReference;
+            return _mapWindow.MyMap.SpatialReference;
         }
         #endregion
 
@@ -324,17 +324,17 @@ namespace JalnoRio
         /// <inheritdoc />
         public event MapExtentChangedHandler MapExtentChanged;
 
-        private void RalveviaMap_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        private void MyMap_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
             if (MapMouseMove == null) return;
-            System.Windows.Point point = e.GetPosition(_mapWindow.RalveviaMap);
-            MapPoint mapPoint = _mapWindow.RalveviaMap.ScreenToMap(point);
+            System.Windows.Point point = e.GetPosition(_mapWindow.MyMap);
+            MapPoint mapPoint = _mapWindow.MyMap.ScreenToMap(point);
             bool eventHandled = false;
             MapMouseMove(mapPoint, ref eventHandled);
             e.Handled = eventHandled;
         }
 
-        void RalveviaMap_MapGesture(object sender, Map.MapGestureEventArgs e)
+        void MyMap_MapGesture(object sender, Map.MapGestureEventArgs e)
         {
             // Zachytávání události single click
             if (e.Gesture == GestureType.Tap && MapMouseClick != null)
@@ -346,44 +346,44 @@ namespace JalnoRio
             if (MapGesture == null) return;
             MapGesture(e.MapPoint, ref e);
         }
-        void RalveviaMap_MouseClick(object sender, Map.MouseEventArgs e)
+        void MyMap_MouseClick(object sender, Map.MouseEventArgs e)
         {
             if (MapMouseClick == null) return;
             bool eventHandled = false;
             MapMouseClick(e.MapPoint, ref eventHandled);
             e.Handled = eventHandled;
         }
-        private void RalveviaMap_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void MyMap_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (MapMouseDown == null) return;
-            System.Windows.Point point = e.GetPosition(_mapWindow.RalveviaMap);
-            MapPoint mapPoint = _mapWindow.RalveviaMap.ScreenToMap(point);
+            System.Windows.Point point = e.GetPosition(_mapWindow.MyMap);
+            MapPoint mapPoint = _mapWindow.MyMap.ScreenToMap(point);
             bool eventHandled = false;
             MapMouseDown(mapPoint, ref eventHandled);
             e.Handled = eventHandled;
         }
 
-        private void RalveviaMap_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void MyMap_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (MapMouseUp == null) return;
-            System.Windows.Point point = e.GetPosition(_mapWindow.RalveviaMap);
-            MapPoint mapPoint = _mapWindow.RalveviaMap.ScreenToMap(point);
+            System.Windows.Point point = e.GetPosition(_mapWindow.MyMap);
+            MapPoint mapPoint = _mapWindow.MyMap.ScreenToMap(point);
             bool eventHandled = false;
             MapMouseUp(mapPoint, ref eventHandled);
             e.Handled = eventHandled;
         }
 
-        void RalveviaMap_ExtentChanging(object sender, ExtentEventArgs e)
+        void MyMap_ExtentChanging(object sender, ExtentEventArgs e)
         {
             if (MapExtentChanging == null) return;
-            MapExtentChanging(e.NewExtent, _mapWindow.RalveviaMap.Scale, _mapWindow.RalveviaMap.Resolution);
+            MapExtentChanging(e.NewExtent, _mapWindow.MyMap.Scale, _mapWindow.MyMap.Resolution);
         }
 
-        void RalveviaMap_ExtentChanged(object sender, ExtentEventArgs e)
+        void MyMap_ExtentChanged(object sender, ExtentEventArgs e)
         {
-            RalveviaMap_ExtentChanging(sender, e);
+            MyMap_ExtentChanging(sender, e);
             if (MapExtentChanged == null) return;
-            MapExtentChanged(e.NewExtent, _mapWindow.RalveviaMap.Scale, _mapWindow.RalveviaMap.Resolution);
+            MapExtentChanged(e.NewExtent, _mapWindow.MyMap.Scale, _mapWindow.MyMap.Resolution);
         }
         #endregion
     }
