@@ -125,7 +125,7 @@ namespace JalnoRio
             if (this.MyMap.Extent != null)
             {
                 Point p = e.GetPosition(this.MyMap);
-                MapPoint m = this.MyMap.ScreenToMap(p) as MapPoint;
+                MapPoint m = this.MyMap.ScreenToMap(p);
 
                 if (this.MyMap.WrapAroundIsActive)
                 {

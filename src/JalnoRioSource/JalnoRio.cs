@@ -227,7 +227,7 @@ namespace JalnoRio
         {
             if (control is InfoWindow)
             {
-                ((control as InfoWindow)).Map = _mapWindow.MyMap;
+                (control as InfoWindow).Map = _mapWindow.MyMap;
             }
 
             _mapWindow.MainGrid.Children.Add(control);
@@ -298,7 +298,7 @@ namespace JalnoRio
         /// <inheritdoc />
         public void SetMapBackground(System.Windows.Media.Brush brush)
         {
-            (_mapWindow.MyMap as Control).Background = brush;
+            _mapWindow.MyMap.Background = brush;
         }
         /// <inheritdoc />
         public SpatialReference GetSpatialReference()
